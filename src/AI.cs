@@ -352,9 +352,9 @@ public class AI : Person
     {
 		
         Guns assignedGun = null;
-        if (ServerManager.instance.server == Servers.BattleRoyale)
+        if (ServerManager.instance.server == Servers.Standart)
         {
-            // In battle royale the gun is random and there is a one-in-three chance (value 2 out
+            // In the standard server the gun is random, with a one-in-three chance (value 2 out
             // of 0..2) of being an elite commander.
             assignedGun= MainMenu.instance.guns[Random.Range(0, MainMenu.instance.guns.Length)];
             int rndCmode = Random.Range(0, 3);
@@ -397,8 +397,7 @@ public class AI : Person
 
     public void SetRandomKill(int min, int max)
     {
-        // min and max are ignored; the kill count is always 1 to 8.
-        scores.kill = Random.Range(1, 9);
+        scores.kill = Random.Range(min, max);
     }
 
     private void OnEnable()

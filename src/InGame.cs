@@ -127,7 +127,7 @@ public class InGame : MonoBehaviour
         SoundManager.instance.soundClips[3].source = gun.fireSound;
 
         // Scoreboard Disable or Enable
-        if (ServerManager.instance.gameMode == GameMode.Battle_RoyaleTeam)
+        if (ServerManager.instance.gameMode == GameMode.Normal)
         {
             LeaderBoardObj.SetActive(true);
             DeathMatchPanel.SetActive(false);

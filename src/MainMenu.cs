@@ -245,8 +245,8 @@ public class MainMenu : MonoBehaviour
 
     public void EventManager_OnOpenWeaponArea()
     {
-        // Only opens when the server setting equals Server.Server; other modes ignore the request.
-        if(ServerManager.instance.server != Server.Server)
+        // Only opens in the standard server (Servers.Standart); the one-gun servers ignore the request.
+        if(ServerManager.instance.server != Servers.Standart)
         {
             return;
         }

@@ -91,6 +91,7 @@ public class NativeShare : MonoBehaviour
         tex.Apply();
 
         byte[] bytes = tex.EncodeToPNG();
+        File.WriteAllBytes(screenShotPath, bytes);
         string base64Tex = System.Convert.ToBase64String(bytes);
 
         // Bu String'i bir keyde kaydediyoruz.. (Basit kullanımı)..

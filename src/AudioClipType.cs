@@ -1,0 +1,7 @@
+public enum AudioClipType
+{
+    Button,
+    SelectItem,
+    Fire,
+    AIFire
+}

@@ -1,0 +1,5 @@
+public interface IUIScreen
+{
+    void Show();
+    void Hide();
+}

@@ -1,0 +1,7 @@
+public enum ScreenType
+{
+    Main,
+    Game,
+    GameOver,
+    CommanderPage
+}

@@ -1,0 +1,7 @@
+public enum Servers
+{
+    Standart,
+    OnlyPistol,
+    OnlyShotgun,
+    OnlySniper
+}
