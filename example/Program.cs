@@ -156,7 +156,8 @@ public static class Host
         Console.WriteLine("buttons: " + string.Join(", ", buttons));
         var cam = UnityEngine.Object.FindObjectsOfType<Camera>()[0].transform.position;
         Console.WriteLine("world: player@" + V(Playerr.instance.transform.position) + " camera@" + V(cam) + " characters "
-            + AIManager.instance.AiParent.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+            + AIManager.instance.AiParent.Cast<Transform>().Count(c => c.gameObject.activeSelf)
+            + (cur == ScreenType.GameOver && ServerManager.instance.gameMode == GameMode.DeathMatch ? " rank " + AIManager.instance.playerRank : ""));
         Console.WriteLine("fps: " + GUI.LastLabel);
     }
 

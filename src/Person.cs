@@ -47,7 +47,7 @@ public abstract class Person : MonoBehaviour
         bullet = gun.bulletCount;
         fireRate = 10f / gun.fireRate;
         // The player's armour weighs on it too.
-        moveSpeed = 30f / (10f + gun.weight + (this is Playerr ? MainMenu.instance.armor / 3 : 0));
+        moveSpeed = 100f / (20f + gun.weight + (this is Playerr ? MainMenu.instance.armor / 3 : 0));
         body.color = color.color;
         scores.isCommander = isEliteCommander;
         scores.badgeSprite = CommanderPageScreen.instance.badges[badgeId];
