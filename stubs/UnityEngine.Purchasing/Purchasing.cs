@@ -30,7 +30,6 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class Product
@@ -64,7 +63,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.all.Add(new Product { definition = new ProductDefinition { id = id, type = type } });
+            products.all.Add(new Product { definition = new ProductDefinition { id = id } });
             return this;
         }
     }
