@@ -108,19 +108,19 @@ public static class SceneBuilder
         aim.TargetParent = targets;
 
         // Screens
-        var canvas = UI("Canvas", null).transform;
+        var canvas = Make("Canvas", null).transform;
         var main = MakeScreen("MainScreen", canvas, ScreenType.Main, typeof(MainMenu));
         var menu = main.GetComponent<MainMenu>();
-        menu.inputField = UI("NameField", main, typeof(Image), typeof(InputField)).GetComponent<InputField>();
+        menu.inputField = Make("NameField", main, typeof(Image), typeof(InputField)).GetComponent<InputField>();
         menu.inputField.onEndEdit.AddListener(s => menu.SavePlayerName());
-        menu.colorSelectParent = UI("Preview", main, typeof(Image)).GetComponent<RectTransform>();
+        menu.colorSelectParent = Make("Preview", main, typeof(Image)).GetComponent<RectTransform>();
         menu.inGameImage = Img("PreviewWeapon", menu.colorSelectParent);
         menu.colorButtonImage = Btn("ColorButton", main, em.OpenSelectableArea).GetComponent<Image>();
         Btn("ColorLeft", main, () => em.ChangeColor(-1));
         Btn("ColorRight", main, () => em.ChangeColor(1));
-        var colorArea = UI("ColorArea", main, typeof(Image));
+        var colorArea = Make("ColorArea", main, typeof(Image));
         em.selectableArea = colorArea;
-        menu.content = UI("ColorContent", colorArea.transform).transform;
+        menu.content = Make("ColorContent", colorArea.transform).transform;
         colorArea.SetActive(false);
         menu.colors = new Colors[ColorValues.Length];
         for (int i = 0; i < ColorValues.Length; i++)
@@ -135,9 +135,9 @@ public static class SceneBuilder
         menu.colorPrefab = colorItem;
 
         menu.currentWeaponImage = Btn("CurrentWeapon", main, em.OpenWeaponArea).GetComponent<Image>();
-        menu.weaponArea = UI("WeaponArea", main, typeof(Image)).GetComponent<RectTransform>();
+        menu.weaponArea = Make("WeaponArea", main, typeof(Image)).GetComponent<RectTransform>();
         menu.weaponArea.anchoredPosition = new Vector2(-750, 90);
-        menu.contentWeapon = UI("WeaponContent", menu.weaponArea).transform;
+        menu.contentWeapon = Make("WeaponContent", menu.weaponArea).transform;
         var weaponItem = Btn("WeaponItem", null, null, false, typeof(WeaponObj)).GetComponent<WeaponObj>();
         weaponItem.buton = weaponItem.GetComponent<Button>();
         weaponItem.gunSprite = Img("WeaponItemGun", weaponItem.transform);
@@ -168,7 +168,7 @@ public static class SceneBuilder
         menu.armorSlider = Sld("ArmorSlider", main, 3);
         menu.armorSlider.wholeNumbers = true;
         menu.armorSlider.onValueChanged.AddListener(v => menu.OnArmorChange());
-        menu.ArmorArea = UI("ArmorArea", main).GetComponent<RectTransform>();
+        menu.ArmorArea = Make("ArmorArea", main).GetComponent<RectTransform>();
         for (int i = 0; i < 4; i++)
         {
             var armor = Btn("Armor" + i, menu.ArmorArea, null, true, typeof(ArmorObj)).GetComponent<ArmorObj>();
@@ -201,19 +201,19 @@ public static class SceneBuilder
         var game = MakeScreen("GameScreen", canvas, ScreenType.Game, typeof(InGame));
         var hud = game.GetComponent<InGame>();
         hud.AIParent = aiParent;
-        hud.LeaderBoardObj = UI("LeaderBoard", game);
+        hud.LeaderBoardObj = Make("LeaderBoard", game);
         hud.leaderBoardsItems = new LeaderBoardItem[5];
         for (int i = 0; i < 5; i++)
         {
             string row = "Row" + (i + 1);
-            var item = UI(row, hud.LeaderBoardObj.transform, typeof(LeaderBoardItem)).GetComponent<LeaderBoardItem>();
+            var item = Make(row, hud.LeaderBoardObj.transform, typeof(LeaderBoardItem)).GetComponent<LeaderBoardItem>();
             item.order = i;
             item.nameText = Txt(row + "Name", item.transform, "");
             item.killText = Txt(row + "Kills", item.transform, "");
             item.badge = Img(row + "Badge", item.transform, null, false);
             hud.leaderBoardsItems[i] = item;
         }
-        hud.DeathMatchPanel = UI("DeathMatchPanel", game);
+        hud.DeathMatchPanel = Make("DeathMatchPanel", game);
         hud.survivorText = Txt("Survivors", hud.DeathMatchPanel.transform, "0");
         hud.fireSlider1 = Sld("ReloadLeft", game, 1);
         hud.fireSlider2 = Sld("ReloadRight", game, 1);
@@ -226,18 +226,18 @@ public static class SceneBuilder
         hud.victoryText = victory.gameObject;
         hud.victoryObj = victory.GetComponent<RectTransform>();
         victory.gameObject.SetActive(false);
-        var feed = UI("KillFeedItem", null, typeof(Text), typeof(CanvasGroup));
+        var feed = Make("KillFeedItem", null, typeof(Text), typeof(CanvasGroup));
         hud.notifyPrefab = feed.GetComponent<RectTransform>();
         // Joystick: 200x200 with its pivot at the bottom-right corner (as Joystick.OnDrag expects),
         // so its centre is the screen point (200, 200); the knob is its first child.
-        var joy = UI("Joystick", game, typeof(Image), typeof(Joystick));
+        var joy = Make("Joystick", game, typeof(Image), typeof(Joystick));
         var joyRect = joy.GetComponent<RectTransform>();
         joyRect.sizeDelta = new Vector2(200, 200);
         joyRect.position = new Vector3(300, 100, 0);
         Img("Knob", joy.transform);
         pl.joystick = joy.GetComponent<Joystick>();
         pl.joystick.isSameTimeButton = true;
-        pl.fireButton = UI("FireButton", game, typeof(Image), typeof(FireButton)).GetComponent<FireButton>();
+        pl.fireButton = Make("FireButton", game, typeof(Image), typeof(FireButton)).GetComponent<FireButton>();
 
         // GameOver
         var over = MakeScreen("GameOverScreen", canvas, ScreenType.GameOver);
@@ -268,7 +268,7 @@ public static class SceneBuilder
             cps.badgeObjs[i] = b;
         }
 
-        var loading = UI("LoadingScreen", canvas);
+        var loading = Make("LoadingScreen", canvas);
         Txt("LoadingText", loading.transform, "Loading...");
         loading.SetActive(false);
         aim.loadingScreen = loading;
@@ -309,14 +309,6 @@ public static class SceneBuilder
         return go;
     }
 
-    static GameObject UI(string name, Transform parent, params Type[] types)
-    {
-        var all = new Type[types.Length + 1];
-        all[0] = typeof(RectTransform);
-        types.CopyTo(all, 1);
-        return Make(name, parent, all);
-    }
-
     static T Add<T>(string name) where T : Component
     {
         return Make(name, null, typeof(T)).GetComponent<T>();
@@ -328,7 +320,7 @@ public static class SceneBuilder
         types[0] = typeof(Animator);
         types[1] = typeof(UIScreen);
         more.CopyTo(types, 2);
-        var s = UI(name, parent, types).GetComponent<UIScreen>();
+        var s = Make(name, parent, types).GetComponent<UIScreen>();
         s.screen = type;
         s.anim = s.GetComponent<Animator>();
         return s.transform;
@@ -341,7 +333,7 @@ public static class SceneBuilder
         types[1] = typeof(Button);
         types[2] = typeof(UIButton);
         more.CopyTo(types, 3);
-        var b = UI(name, parent, types).GetComponent<Button>();
+        var b = Make(name, parent, types).GetComponent<Button>();
         b.GetComponent<UIButton>().buttonSound = sound;
         if (onClick != null)
         {
@@ -352,14 +344,14 @@ public static class SceneBuilder
 
     static Text Txt(string name, Transform parent, string text)
     {
-        var t = UI(name, parent, typeof(Text)).GetComponent<Text>();
+        var t = Make(name, parent, typeof(Text)).GetComponent<Text>();
         t.text = text;
         return t;
     }
 
     static Image Img(string name, Transform parent, Sprite sprite = null, bool active = true)
     {
-        var i = UI(name, parent, typeof(Image)).GetComponent<Image>();
+        var i = Make(name, parent, typeof(Image)).GetComponent<Image>();
         i.sprite = sprite;
         i.gameObject.SetActive(active);
         return i;
@@ -367,7 +359,7 @@ public static class SceneBuilder
 
     static Slider Sld(string name, Transform parent, float max)
     {
-        var s = UI(name, parent, typeof(Slider)).GetComponent<Slider>();
+        var s = Make(name, parent, typeof(Slider)).GetComponent<Slider>();
         s.minValue = 0;
         s.maxValue = max;
         return s;
