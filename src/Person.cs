@@ -113,8 +113,7 @@ public abstract class Person : MonoBehaviour
 
         if (this is Playerr)
         {
-            // Playerr leaves play on OnGameOver.
-            NativeShare.instance.CaptureScreenShot();
+            // Playerr leaves play, and the screen is captured, on OnGameOver.
             EventManager.instance.GameOver();
             return;
         }

@@ -26,14 +26,14 @@ public class Playerr : Person
     private void OnEnable()
     {
         EventManager.OnStartGame += EventManager_OnStartGame;
-        EventManager.OnGameOver += OutOfPlay;
+        EventManager.OnGameOver += EventManager_OnGameOver;
         EventManager.OnFire += EventManager_OnFire;
     }
 
     private void OnDisable()
     {
         EventManager.OnStartGame -= EventManager_OnStartGame;
-        EventManager.OnGameOver -= OutOfPlay;
+        EventManager.OnGameOver -= EventManager_OnGameOver;
         EventManager.OnFire -= EventManager_OnFire;
     }
 
@@ -54,6 +54,13 @@ public class Playerr : Person
         GetComponent<BoxCollider2D>().enabled = true;
         isDead = false;
         InGame.instance.increaseCurrentBulletTextInGame(bullet);
+    }
+
+    // Every end of a match, its death or a DeathMatch win, is captured for the GameOver screen.
+    void EventManager_OnGameOver()
+    {
+        OutOfPlay();
+        NativeShare.instance.CaptureScreenShot();
     }
 
     // Out of play (in the menu, after its death or a win): no bot targets it, nothing hurts it.

@@ -84,8 +84,10 @@ public class RuleTests : GameTest
         for (int i = 0; i < 20 && Characters.childCount > 1; i++) Hit(Bot(Characters.childCount - 1), Playerr.instance.scores, 1000);
         Assert.True(Hud.victoryText.activeSelf);
         Assert.Equal(ScreenType.Game, Current);
-        Run("wait 1.3");
+        Run("wait 1.3", "click Share", "wait 0.1");
         Assert.Equal(ScreenType.GameOver, Current);
+        Assert.Equal("screenshot 1280x720", NativeShare.instance.gameOverScreenShare.sprite.name);
+        Assert.Contains("[android] share intent:", Log);
     }
 
     [Fact]
