@@ -30,7 +30,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// A few random tries at the ring around centre; if none lies in the arena, the last one is
-    /// clamped to it (half a unit off the walls).
+    /// clamped to it.
     /// </summary>
     public Vector3 getRandomPosWithInterwal(float min, float max, Vector3 centre)
     {
@@ -44,6 +44,12 @@ public class GameManager : MonoBehaviour
                 return p;
             }
         }
+        return ClampToArea(p);
+    }
+
+    // Half a unit off the walls.
+    public Vector3 ClampToArea(Vector3 p)
+    {
         float s = areaSize - 0.5f;
         return new Vector3(Mathf.Clamp(p.x, -s, s), Mathf.Clamp(p.y, -s, s), 0);
     }

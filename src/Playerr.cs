@@ -83,9 +83,7 @@ public class Playerr : Person
         if (isDead || GameManager.instance.gameOver)
             return;
         Vector3 move = new Vector3(joystick.Horizontal(), joystick.Vertical(), 0);
-        Vector3 p = transform.position + move * (moveSpeed * Time.deltaTime);
-        float s = GameManager.instance.areaSize - 0.5f;
-        transform.position = new Vector3(Mathf.Clamp(p.x, -s, s), Mathf.Clamp(p.y, -s, s), 0);
+        transform.position = GameManager.instance.ClampToArea(transform.position + move * (moveSpeed * Time.deltaTime));
         if (move.magnitude > 0)
         {
             rotatable.rotation = Quaternion.Euler(Vector3.forward * (Mathf.Atan2(move.y, move.x) * Mathf.Rad2Deg));
