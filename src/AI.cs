@@ -154,11 +154,14 @@ public class AI : Person
     {
         float hedefMesafe = GetGun().range / 16;
         float randomDestDist = hedefMesafe - 0.5f;
-        Vector3 newAIPos = GameManager.instance.getRandomPosWithInterwal(randomDestDist, hedefMesafe,
-            target);
-        UpdateTargetPosition(newAIPos);
-        // This succeeds only when the freshly picked point is within 0.1 of the bot; otherwise the
-        // task stays running and re-picks every tick.
+        // The point is picked on the task's first tick; later ticks wait for the bot to reach it.
+        Vector3 newAIPos = aiDestination.target.position;
+        if (Task.current.isStarting)
+        {
+            newAIPos = GameManager.instance.getRandomPosWithInterwal(randomDestDist, hedefMesafe,
+                target);
+            UpdateTargetPosition(newAIPos);
+        }
         if (GameManager.instance.getDistance(transform.position, newAIPos) < 0.1f)
         {
             Task.current.Succeed();

@@ -111,9 +111,8 @@ public class AIManager : MonoBehaviour
         // Matches the reset's waits (0.1 + 0.2 + 0.2 = 0.5s), so new opponents appear only once
         // the old ones are gone.
         yield return new WaitForSeconds(0.5f);
-        StartCoroutine(generateNumerator());
+        yield return StartCoroutine(generateNumerator());
 
-        yield return new WaitForSeconds(0.8f);
         loadingScreen.SetActive(false);
 
         EventManager.instance.StartGame();

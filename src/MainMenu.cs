@@ -251,6 +251,10 @@ public class MainMenu : MonoBehaviour
             return;
         }
 
+        // Killing with complete=true snaps the old tween to its end, running its OnComplete and
+        // flipping the open flag before the new target is picked.
+        if (selectableAnimation != null)
+        { selectableAnimation.Kill(true); }
         Vector2 vec = Vector2.zero;
         if (weaponAreaIsOpen)
         {
@@ -260,10 +264,6 @@ public class MainMenu : MonoBehaviour
         {
             vec = armorScreenPos;
         }
-        // Killing with complete=true snaps the old tween to its end, running its OnComplete and
-        // flipping the open flag before the new tween starts.
-        if (selectableAnimation != null)
-        { selectableAnimation.Kill(true); }
         this.selectableAnimation = weaponArea.DOAnchorPos(vec, .618f).OnComplete(() =>
         { weaponArea.anchoredPosition = vec; weaponAreaIsOpen = weaponAreaIsOpen ? false : true; });
     }

@@ -17,6 +17,7 @@ public class NativeShare : MonoBehaviour
     bool takeHiResShot;
     public Camera camera;
     public Image gameOverScreenShare;
+    Sprite shownScreenShot;
     string ssKey = "ssKey"; // kaydetmek icin Key'imizi olusturuyoruz..
 
     private void Awake()
@@ -73,9 +74,16 @@ public class NativeShare : MonoBehaviour
 
         if (tex != null)
         {
+            // The previous match's picture is freed before the new one is shown.
+            if (shownScreenShot != null)
+            {
+                Destroy(shownScreenShot.texture);
+                Destroy(shownScreenShot);
+            }
             Sprite s = new Sprite();
             s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
             gameOverScreenShare.sprite = s;
+            shownScreenShot = s;
         }
     }
 
@@ -91,6 +99,7 @@ public class NativeShare : MonoBehaviour
         tex.Apply();
 
         byte[] bytes = tex.EncodeToPNG();
+        Destroy(tex);
         File.WriteAllBytes(screenShotPath, bytes);
         string base64Tex = System.Convert.ToBase64String(bytes);
 

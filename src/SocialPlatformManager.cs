@@ -31,7 +31,7 @@ public class SocialPlatformManager : MonoBehaviour
         tex.LoadImage(fileData);
 
         //KOdu calistir.
-        Application.OpenURL(TWITTER_ADDRESS + "?text=" + WWW.EscapeURL(textToDisplay) + "&amp;lang=" + WWW.EscapeURL(TWEET_LANGUAGE) + tex);
+        Application.OpenURL(TWITTER_ADDRESS + "?text=" + WWW.EscapeURL(textToDisplay) + "&lang=" + WWW.EscapeURL(TWEET_LANGUAGE));
     }
 
     public void ShareScreenShot()

@@ -21,6 +21,8 @@ namespace Panda
         public static bool isInspected { get { return false; } }
         public string debugInfo = "";
         internal int status;
+        internal bool started;
+        public bool isStarting { get { return !started; } }
         public void Succeed() { status = Node.S; }
         public void Fail() { status = Node.F; }
     }
@@ -151,7 +153,7 @@ namespace Panda
         void Reset()
         {
             i = 0;
-            if (task != null) task.status = R;
+            if (task != null) { task.status = R; task.started = false; }
             foreach (Node k in kids) k.Reset();
         }
 
@@ -178,6 +180,7 @@ namespace Panda
             }
             Task.current = task;
             object result = method.Invoke(obj, BindingFlags.DoNotWrapExceptions, null, args, null);
+            task.started = true;
             if (result is bool b) return b ? S : F;
             return task.status;
         }
