@@ -6,7 +6,7 @@ using Xunit;
 public class MatchTests : GameTest
 {
     [Fact]
-    public void Job10_PlaySetsHudFromGunAndPutsPlayerInPlay()
+    public void PlaySetsHudFromGunAndPutsPlayerInPlay()
     {
         var bots = Characters.Cast<Transform>().ToList();
         int g = Menu.weaponObj[4].LockedGun.gameObject.activeSelf ? 3 : 4;
@@ -28,7 +28,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job11_BotsGetGunsWanderAndFire()
+    public void BotsGetGunsWanderAndFire()
     {
         var start = Characters.Cast<Transform>().Select(t => t.position).ToList();
         Run("click Play");
@@ -50,7 +50,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job12_PlayerMovesFiresReloadsAndSurvives()
+    public void PlayerMovesFiresReloadsAndSurvives()
     {
         var p = Playerr.instance;
         Run("click Play", "drag Joystick 300 200", "wait 1", "release Joystick");
@@ -68,7 +68,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job13_BulletsHurtKillAndFeedTheKill()
+    public void BulletsHurtKillAndFeedTheKill()
     {
         Run("click Play");
         var p = Playerr.instance;
@@ -97,7 +97,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job14_PlayersDeathEndsMatchWithRankInDeathMatch()
+    public void PlayersDeathEndsMatchWithRankInDeathMatch()
     {
         Run("click ModeDeathMatch", "click Play", "wait 1.8");
         Assert.Equal(ScreenType.Game, Current);
@@ -109,7 +109,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job15_DeathIsCapturedAndShownOnGameOver()
+    public void DeathIsCapturedAndShownOnGameOver()
     {
         Run("click Play");
         Hit(Playerr.instance, Bot(1).scores, 1000);
@@ -120,7 +120,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job16_ShareTweetAndBackToMenu()
+    public void ShareTweetAndBackToMenu()
     {
         Run("click Play");
         Hit(Playerr.instance, Bot(1).scores, 1000);
@@ -138,7 +138,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void Job17_ScreensButtonsSoundsFpsAndJoystick()
+    public void ScreensButtonsSoundsFpsAndJoystick()
     {
         Run("wait 0.4");
         var buttons = Object.FindObjectsOfType<UIButton>();

@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests : GameTest
 {
     [Fact]
-    public void Job01_LaunchOpensMenuWithSavedChoicesAndBots()
+    public void LaunchOpensMenuWithSavedChoicesAndBots()
     {
         PlayerPrefs.SetString("PlayerName", "Ace");
         PlayerPrefs.SetInt("colorKey", 2);
@@ -24,7 +24,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job02_NameIsSavedAndKeptToNextLaunch()
+    public void NameIsSavedAndKeptToNextLaunch()
     {
         Run("type NameField Ace Pilot");
         Assert.Equal("Ace Pilot", PlayerPrefs.GetString("PlayerName"));
@@ -33,7 +33,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job03_ColourItemSelectsMarksAndClosesArea()
+    public void ColourItemSelectsMarksAndClosesArea()
     {
         Run("click ColorButton");
         Assert.True(EventManager.instance.selectableArea.activeSelf);
@@ -47,7 +47,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job04_WeaponItemSelectsGunAndLockLeadsToCommanderPage()
+    public void WeaponItemSelectsGunAndLockLeadsToCommanderPage()
     {
         Run("click CurrentWeapon", "wait 0.7");
         Assert.Equal(new Vector2(-530, 90), Menu.weaponArea.anchoredPosition);
@@ -66,7 +66,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job05_ArmourSliderAndItemsSetArmour()
+    public void ArmourSliderAndItemsSetArmour()
     {
         Run("slide ArmorSlider 2");
         Assert.Equal(2, PlayerPrefs.GetInt("armorKey"));
@@ -81,7 +81,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job06_ModesSwitchAndOneGunServerIsRefusedWithoutPass()
+    public void ModesSwitchAndOneGunServerIsRefusedWithoutPass()
     {
         var sm = ServerManager.instance;
         Run("click ModeDeathMatch");
@@ -97,7 +97,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job07_CommanderPageBadgesAndBack()
+    public void CommanderPageBadgesAndBack()
     {
         Run("click CommanderButton");
         Assert.Equal(ScreenType.CommanderPage, Current);
@@ -111,7 +111,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job08_UnpaidBuyUnlocksNothingPaidBuyKeepsPass()
+    public void UnpaidBuyUnlocksNothingPaidBuyKeepsPass()
     {
         Run("click CommanderButton", "click Badge3", "click Buy");
         Assert.Contains("Urun satin alinamadi!", Log);
@@ -130,7 +130,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job09_PirateWarOpensStore()
+    public void PirateWarOpensStore()
     {
         Run("click PirateWar");
         Assert.Contains("[open url] https://play.google.com/store/apps/details?id=com.lansavel.piratewar", Log);
