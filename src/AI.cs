@@ -39,17 +39,17 @@ public class AI : Person
         // the nearest enemy (20 units) rather than anywhere in the arena.
         if (ServerManager.instance.gameMode == GameMode.DeathMatch && AIManager.instance.AiParent.childCount == 2)
         {
-            Transform aa = getNearestTarget(20, false);
+            Transform nearest = getNearestTarget(20, false);
             // Gun range is divided by 16 to get world units; with range 80 the ring runs from 4.5
             // to 5.
             float hedefMesafe = GetGun().range / 16;
             float randomDestDist = hedefMesafe - 0.5f;
-            if (aa != null)
+            if (nearest != null)
             {
-                target = aa.position;
+                target = nearest.position;
             }
 
-            randomTargetPos = GameManager.instance.getRandomPosWithInterwal(randomDestDist, hedefMesafe, target);
+            randomTargetPos = GameManager.instance.getRandomPosWithInterval(randomDestDist, hedefMesafe, target);
         }
 
         UpdateTargetPosition(randomTargetPos);
@@ -79,9 +79,7 @@ public class AI : Person
             size = GetGun().range / 16;
         }
 
-        Transform closest = GameManager.instance.GetNearestEnemy(size, transform);
-
-        return closest;
+        return GameManager.instance.GetNearestEnemy(size, transform);
     }
 
 
@@ -91,8 +89,8 @@ public class AI : Person
         // Succeed is called before the return value is known; the bool that is returned still
         // decides the outcome.
         Task.current.Succeed();
-        Transform ab = getNearestTarget(5, false);
-        if (ab == null)
+        Transform nearest = getNearestTarget(5, false);
+        if (nearest == null)
         {
             return false;
         }
@@ -143,7 +141,7 @@ public class AI : Person
     {
         float hedefMesafe = GetGun().range / 16;
         float randomDestDist = hedefMesafe - 0.5f;
-        Vector3 newAIPos = GameManager.instance.getRandomPosWithInterwal(randomDestDist, hedefMesafe,
+        Vector3 newAIPos = GameManager.instance.getRandomPosWithInterval(randomDestDist, hedefMesafe,
             target);
         UpdateTargetPosition(newAIPos);
         Task.current.Succeed();
@@ -158,7 +156,7 @@ public class AI : Person
         Vector3 newAIPos = aiDestination.target.position;
         if (Task.current.isStarting)
         {
-            newAIPos = GameManager.instance.getRandomPosWithInterwal(randomDestDist, hedefMesafe,
+            newAIPos = GameManager.instance.getRandomPosWithInterval(randomDestDist, hedefMesafe,
                 target);
             UpdateTargetPosition(newAIPos);
         }
@@ -199,14 +197,9 @@ public class AI : Person
     private bool Turn(float angle)
     {
         var p = rotatable.eulerAngles.z + angle;
-        {
-            var v = new Vector3(Mathf.Cos(p * Mathf.Deg2Rad), Mathf.Sin(p * Mathf.Deg2Rad), 0);
-            {
-                var t = transform.position + v;
-                target = t;
-                return true;
-            }
-        }
+        var v = new Vector3(Mathf.Cos(p * Mathf.Deg2Rad), Mathf.Sin(p * Mathf.Deg2Rad), 0);
+        target = transform.position + v;
+        return true;
     }
 //This is a nice little action: it makes the character find the closest enemy and start running away the opposite way.
     [Task]
@@ -290,11 +283,10 @@ public class AI : Person
         rotatable.transform.rotation =
             Quaternion.Slerp(rotatable.transform.rotation, q, Time.deltaTime * rotationSpeed);
 
-        Vector3 v;
         var eulerAngle = rotatable.eulerAngles;
         // This rebuilds the facing vector from the z rotation so it can be compared with dir in
         // the XY plane.
-        v = new Vector3(Mathf.Cos(eulerAngle.z * Mathf.Deg2Rad),
+        Vector3 v = new Vector3(Mathf.Cos(eulerAngle.z * Mathf.Deg2Rad),
             Mathf.Sin(rotatable.eulerAngles.z * Mathf.Deg2Rad), 0);
 
         if (Task.isInspected)
@@ -336,13 +328,11 @@ public class AI : Person
         if (aiDestination == null)
             return;
 
-        Vector3 v = pos;
-
         // Only the shared destination transform is moved; if the target is missing or inactive,
         // the call does nothing.
         if (aiDestination.target != null && aiDestination.target.gameObject.activeInHierarchy)
         {
-            aiDestination.target.position = v;
+            aiDestination.target.position = pos;
             for (int i = 0; i < ais.Length; i++)
             {
                 if (ais[i] != null)
@@ -497,23 +487,23 @@ public class AI : Person
             if (GetGun().id == 2)
             {
                 int acisi = 0;
-                int pseudo = 1;
+                int sign = 1;
                 for (int i = 0; i < 4; i++)
                 {
                     // Pellet offsets come out as -7, +7, -14, +14 degrees: acisi grows by 7 on
-                    // even steps and pseudo flips sign on odd steps.
+                    // even steps and sign flips on odd steps.
                     if (i % 2 == 1)
-                        pseudo *= -1;
+                        sign *= -1;
                     else
                         acisi += 7;
                     shotgunbullet[i] = Instantiate(bulletPrefab.transform);
                     shotgunbullet[i].transform.localPosition = gunFirePosition.position;
                     shotgunbullet[i].GetComponent<Bullet>().damage = damage / 3.3f;
                     shotgunbullet[i].GetComponent<Bullet>().gonderen = scores;
-                    shotgunbullet[i].rotation = Quaternion.Euler(Vector3.forward * (angle + pseudo * acisi));
+                    shotgunbullet[i].rotation = Quaternion.Euler(Vector3.forward * (angle + sign * acisi));
                     shotgunbullet[i].SetParent(bulletParent);
-                    endValue = new Vector3(Mathf.Cos((angle + pseudo * acisi) * Mathf.Deg2Rad),
-                        Mathf.Sin((angle + pseudo * acisi) * Mathf.Deg2Rad), 0);
+                    endValue = new Vector3(Mathf.Cos((angle + sign * acisi) * Mathf.Deg2Rad),
+                        Mathf.Sin((angle + sign * acisi) * Mathf.Deg2Rad), 0);
                     FireBullet(shotgunbullet[i], endValue);
                 }
             }

@@ -32,7 +32,7 @@ public class GameManager : MonoBehaviour
     /// A few random tries at the ring around centre; if none lies in the arena, the last one is
     /// clamped to it.
     /// </summary>
-    public Vector3 getRandomPosWithInterwal(float min, float max, Vector3 centre)
+    public Vector3 getRandomPosWithInterval(float min, float max, Vector3 centre)
     {
         Vector3 p = centre;
         for (int i = 0; i < 20; i++)

@@ -98,12 +98,12 @@ public class RuleTests : GameTest
         {
             for (int i = 0; i < 50; i++)
             {
-                var p = gm.getRandomPosWithInterwal(3.5f, 4f, c);
+                var p = gm.getRandomPosWithInterval(3.5f, 4f, c);
                 Assert.True(gm.isInsideGameArea(p));
                 Assert.InRange(gm.getDistance(p, c), 3.49f, 4.01f);
             }
         }
-        Assert.True(gm.isInsideGameArea(gm.getRandomPosWithInterwal(30, 40, Vector3.zero)));
+        Assert.True(gm.isInsideGameArea(gm.getRandomPosWithInterval(30, 40, Vector3.zero)));
     }
 
     [Fact]
