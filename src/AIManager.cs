@@ -183,7 +183,7 @@ public class AIManager : MonoBehaviour
             dmCtrl = false;
             if (AiParent.GetChild(0).CompareTag("Player"))
             {
-                StartCoroutine(deatMatchWin());
+                StartCoroutine(deathMatchWin());
             }
         }
         else 
@@ -198,12 +198,12 @@ public class AIManager : MonoBehaviour
             dmCtrl = false;
             if (AiParent.GetChild(0).CompareTag("Player"))
             {
-                StartCoroutine(deatMatchWin());
+                StartCoroutine(deathMatchWin());
             }
         }
     }
 
-    IEnumerator deatMatchWin()
+    IEnumerator deathMatchWin()
     {
         InGame.instance.OnVictory(1f);
         yield return new WaitForSeconds(1.25f);

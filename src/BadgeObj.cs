@@ -30,15 +30,15 @@ public class BadgeObj : MonoBehaviour
     }
     private void OnEnable()
     {
-        OnItemSelected += OnItemSelectedd;
+        OnItemSelected += BadgeObj_OnItemSelected;
     }
 
     private void OnDisable()
     {
-        OnItemSelected -= OnItemSelectedd;
+        OnItemSelected -= BadgeObj_OnItemSelected;
     }
 
-    private void OnItemSelectedd(int index)
+    private void BadgeObj_OnItemSelected(int index)
     {
         if (index != id)
         {

@@ -41,7 +41,6 @@ public class SocialPlatformManager : MonoBehaviour
     // Sharea basıncda paylasma platformu secmemizi saglayacak..
     IEnumerator ShareCoroutine(string text)
     {
-        string path = string.Empty;
         yield return new WaitForEndOfFrame();
 
         // Screenshot alıp ekrana koyacagımız yeri dolduruyoruz..
@@ -50,7 +49,7 @@ public class SocialPlatformManager : MonoBehaviour
         byte[] imageBytes = screenImage.EncodeToPNG();    //Texture2d'i byte[] formatına ceviriyoruz
 
         Directory.CreateDirectory(Application.persistentDataPath + "/GameOverScreenShot"); //Ilk once Directory olusturmamiz gerek..
-        path = Application.persistentDataPath + "/GameOverScreenShot/DiedScreenShot.png"; // Sonrasında ise direktoryimize yazi gonderiyoruz..
+        string path = Application.persistentDataPath + "/GameOverScreenShot/DiedScreenShot.png"; // Sonrasında ise direktoryimize yazi gonderiyoruz..
         File.WriteAllBytes(path, imageBytes);
 
         ShareScreenshot(textToDisplay, path, string.Empty, "Select Platform ...");
@@ -59,21 +58,21 @@ public class SocialPlatformManager : MonoBehaviour
     {
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
 
-        AndroidJavaObject intentaObject = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
 
-        intentaObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
+        intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
 
-        intentaObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-        intentaObject.Call<AndroidJavaObject>("setType", "image/png");
-        intentaObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+        intentObject.Call<AndroidJavaObject>("setType", "image/png");
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);
 
         AndroidJavaClass unityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unityClass.GetStatic<AndroidJavaObject>("currentActivity");
 
-        AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentaObject, subject);
+        AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, subject);
 
         currentActivity.Call("startActivity", chooser);
     }
