@@ -56,7 +56,7 @@ public class InGame : MonoBehaviour
     /// Bot nickname pool; several entries keep a trailing space, which shows up in the kill feed
     /// and leaderboard as written.
     /// </summary>
-    private string[] str = new string[] {
+    private string[] botNames = new string[] {
         "Hairpin_95","CloverDra","_Teeder_","QuEenBeE","L@dysmith","Dr!ft","42ndStreet","Snapdragons",
         "MotherNight","Heartbreaker","ACoffee? ","RacyLady ","Lightweight","DUCHESS ","@bi$r ","Fukara ","Moxie ","Battle.io "
         ,"Battlee.io ","Battlee","Ramix","Kaman","Efe","ReaLMardin","anq@ragucu","GalataSaray","RaggedyAnn95","LittleGirl"
@@ -220,7 +220,7 @@ public class InGame : MonoBehaviour
         {
             return;
         }
-        RectTransform clone = Instantiate(notifyPrefab) as RectTransform;
+        RectTransform clone = Instantiate(notifyPrefab);
         clone.SetParent(this.transform);
         clone.localScale = Vector3.one;
         clone.anchoredPosition = startedPos;
@@ -266,7 +266,7 @@ public class InGame : MonoBehaviour
     
     public void Print()
     {
-        foreach (var item in nicknameScores.Take(nicknameScores.Count))
+        foreach (var item in nicknameScores)
         {
             Debug.Log(item.Value + " " + item.Key.userName + " " + item.Key.kill);
         }
@@ -300,13 +300,10 @@ public class InGame : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Picks uniformly; the int overload of Random.Range excludes the upper bound, so str.Length is
-    /// never returned.
+    /// Picks uniformly; the int overload of Random.Range excludes the upper bound, so
+    /// botNames.Length is never returned.
     /// </summary>
     public string GetRandomName() {
-        string str1 = string.Empty;
-        var str1Index = Random.Range(0, str.Length);
-        str1 = str[str1Index];
-        return str1;
+        return botNames[Random.Range(0, botNames.Length)];
     }
 }
