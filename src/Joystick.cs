@@ -26,7 +26,7 @@ public class Joystick : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
 
     // Mobile selective target
     public bool isSameTimeButton;
-    bool dist;
+    bool deadZone;
     Vector3 mag;
     public bool motionStop;
     #endregion
@@ -54,7 +54,7 @@ public class Joystick : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
         joystickImage = transform.GetChild(0).GetComponent<Image>();
         // isSameTimeButton is copied once here, so changing it after Start has no effect on the
         // dead zone.
-        dist = isSameTimeButton;
+        deadZone = isSameTimeButton;
         inputVector = Vector3.zero;
     }
 
@@ -74,9 +74,9 @@ public class Joystick : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
             // the centre maps to zero on both axes.
             inputVector = new Vector3(pos.x * 2 + 1, 0, pos.y * 2 - 1);
             
-            // Dead zone under 0.5 only applies when dist is set; otherwise small offsets pass
-            // through.
-            if (inputVector.magnitude < 0.5f && dist)                                                // Magnitude is 0 to 1
+            // The dead zone under 0.5 only applies when isSameTimeButton was set at Start;
+            // otherwise small offsets pass through.
+            if (inputVector.magnitude < 0.5f && deadZone)                                            // Magnitude is 0 to 1
             {
                 inputVector = Vector3.zero;
             }
@@ -93,7 +93,7 @@ public class Joystick : MonoBehaviour, IDragHandler, IPointerUpHandler, IPointer
         motionStop = true;
         OnDrag(eventData);
         hitTime = 0.8f;
-        if (firstTime && dist)
+        if (firstTime && deadZone)
         {
             firstTime = false;
         }

@@ -54,8 +54,8 @@ public class MainMenu : MonoBehaviour
     [HideInInspector]
     public int armor;
     string armorKey = "armorKey";
-    Vector2 armorScreenPos = new Vector2(-530, 90);
-    Vector2 armorStartedPos = new Vector2(-750, 90);
+    Vector2 weaponAreaScreenPos = new Vector2(-530, 90);
+    Vector2 weaponAreaStartedPos = new Vector2(-750, 90);
     public Slider armorSlider;
     public Slider[] sliders;
 
@@ -258,14 +258,14 @@ public class MainMenu : MonoBehaviour
         Vector2 vec = Vector2.zero;
         if (weaponAreaIsOpen)
         {
-            vec = armorStartedPos;
+            vec = weaponAreaStartedPos;
         }
         else
         {
-            vec = armorScreenPos;
+            vec = weaponAreaScreenPos;
         }
         this.selectableAnimation = weaponArea.DOAnchorPos(vec, .618f).OnComplete(() =>
-        { weaponArea.anchoredPosition = vec; weaponAreaIsOpen = weaponAreaIsOpen ? false : true; });
+        { weaponArea.anchoredPosition = vec; weaponAreaIsOpen = !weaponAreaIsOpen; });
     }
 
 
@@ -309,7 +309,7 @@ public class MainMenu : MonoBehaviour
         {
             colorObjs[i] = Instantiate(colorPrefab);
             // Only the entry matching the saved ColorId starts selected.
-            colorObjs[i].Initialize(colors[i], i == ColorId ? true : false);
+            colorObjs[i].Initialize(colors[i], i == ColorId);
 
             colorObjs[i].transform.SetParent(content);
             colorObjs[i].transform.localScale = Vector3.one;
@@ -378,18 +378,18 @@ public class MainMenu : MonoBehaviour
     // Weapon Objects Settings
     void SetGuns(bool isCommander)
     {
-        int gundIndex = 0;
+        int lockedGunIndex = 0;
         // Non-commanders get one random gun locked each time the menu starts; commanders get none.
         if (!isCommander) {
-            gundIndex = RandomGunLock();
+            lockedGunIndex = RandomGunLock();
         }
         // I did this for non-recurring situations
         for (int i = 0; i < guns.Length; i++)
         {
             weaponObj[i] = Instantiate(weaponObjPrefab);
-            weaponObj[i].Initialize(guns[i], i == gunId ? true : false);
+            weaponObj[i].Initialize(guns[i], i == gunId);
 
-            if (gundIndex == i && !isCommander) {
+            if (lockedGunIndex == i && !isCommander) {
                 weaponObj[i].LockedGun.gameObject.SetActive(true);
             }
 
