@@ -80,8 +80,7 @@ public class NativeShare : MonoBehaviour
                 Destroy(shownScreenShot.texture);
                 Destroy(shownScreenShot);
             }
-            Sprite s = new Sprite();
-            s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
+            Sprite s = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
             gameOverScreenShare.sprite = s;
             shownScreenShot = s;
         }
@@ -142,12 +141,12 @@ public class NativeShare : MonoBehaviour
     #region OnEnable - OnDisable
     void OnEnable()
     {
-        UIScreenController.OnScreenChange += new UIScreenController.ChangeScreenEvent(UIScreenController_OnScreenChange);
+        UIScreenController.OnScreenChange += UIScreenController_OnScreenChange;
     }
 
     void OnDisable()
     {
-        UIScreenController.OnScreenChange -= new UIScreenController.ChangeScreenEvent(UIScreenController_OnScreenChange);
+        UIScreenController.OnScreenChange -= UIScreenController_OnScreenChange;
     }
     #endregion
 }
